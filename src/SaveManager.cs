@@ -67,12 +67,12 @@ public class SaveManager : MonoBehaviour
     }
 
     // Scores
-    public string GetEquilibrium1() => DataOutputManager.instance.GetEquilibrium(0).ToString("F0");
-    public string GetEquilibrium2() => DataOutputManager.instance.GetEquilibrium(1).ToString("F0");
-    public string GetEquilibrium3() => DataOutputManager.instance.GetEquilibrium(2).ToString("F0");
-    public string GetEquilibrium4() => DataOutputManager.instance.GetEquilibrium(3).ToString("F0");
-    public string GetEquilibrium5() => DataOutputManager.instance.GetEquilibrium(4).ToString("F0");
-    public string GetEquilibrium6() => DataOutputManager.instance.GetEquilibrium(5).ToString("F0");
+    public string GetEquilibrium1() => DataOutputManager.instance.GetAverage(0).ToString("F0");
+    public string GetEquilibrium2() => DataOutputManager.instance.GetAverage(1).ToString("F0");
+    public string GetEquilibrium3() => DataOutputManager.instance.GetAverage(2).ToString("F0");
+    public string GetEquilibrium4() => DataOutputManager.instance.GetAverage(3).ToString("F0");
+    public string GetEquilibrium5() => DataOutputManager.instance.GetAverage(4).ToString("F0");
+    public string GetEquilibrium6() => DataOutputManager.instance.GetAverage(5).ToString("F0");
     public string GetCompositeScore() => DataOutputManager.instance.GetCompositeScore().ToString("F0");
     public string GetSomatosensory() => (DataOutputManager.instance.GetSomatosensory() * 100f).ToString("F0");
     public string GetVisual() => (DataOutputManager.instance.GetVisual() * 100f).ToString("F0");

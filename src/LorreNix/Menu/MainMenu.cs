@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace LorreNix.Menu
+{
+    public class MainMenu : MonoBehaviour
+    {
+        public SoftwareInformations softwareInformations;
+    }
+}

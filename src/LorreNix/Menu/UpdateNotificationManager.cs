@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace LorreNix.Menu
+{
+    public class UpdateNotificationManager : MonoBehaviour
+    {
+        public SoftwareInformations softwareInformations;
+    }
+}
