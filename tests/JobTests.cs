@@ -117,7 +117,7 @@ public class JobTests : HostTest
     [Fact]
     public void TheResultsAreComputedAndShown()
     {
-        Host host = Start("TrialNumber=1", "ConditionDuration=1");
+        Host host = Start(Sway(0.03f), "TrialNumber=1", "ConditionDuration=1");
         for (int i = 0; i < 6; i++)
             Run(host, "next", "wait 1.5");
         Run(host, "next");
@@ -144,6 +144,9 @@ public class JobTests : HostTest
             Assert.Same(data.GetPolar(i, 0), ResultsPolars.instance.PolarContainer[i][0].texture);
         }
         Assert.Equal(data.GetCompositeScore().ToString("F0"), scores[6].text);
+        // A score of about 90: below the first condition's norm, above the fourth's.
+        Assert.Equal(CustomColor.instance.OrangeSolvira, ResultsSensorialAnalysis.instance.ScoreBars[0].fillRect.GetComponent<Image>().color);
+        Assert.Equal(CustomColor.instance.BlueSolvira, ResultsSensorialAnalysis.instance.ScoreBars[3].fillRect.GetComponent<Image>().color);
         Assert.Equal((data.GetVisualDependence() * 100f).ToString("F0"), scores[10].text);
         Assert.Equal(6, ResultsStrategy.instance.containerStrategy.GetComponentsInChildren<Image>().Length);
         Assert.Equal(6, ResultsCoG.instance.containerCoG.GetComponentsInChildren<Image>().Length);
@@ -180,14 +183,15 @@ public class JobTests : HostTest
     [Fact]
     public void TheResultsReachGP()
     {
-        Host host = Start("TrialNumber=2", "ConditionDuration=0.5");
+        // A second of sway a trial, small then large: each condition's two trials differ.
+        Host host = Start(Sway(0.05f).Select((v, i) => i / 50 % 2 == 0 ? v : v * 3f), "TrialNumber=2", "ConditionDuration=0.5");
         RunAssessment(host);
         string output = Run(host, "export");
 
         DataOutputManager data = DataOutputManager.instance;
-        Assert.NotEqual(data.GetEquilibrium(0, 0), data.GetAverage(0));
         for (int i = 0; i < 6; i++)
         {
+            Assert.NotEqual(data.GetEquilibrium(i, 0).ToString("F0"), data.GetAverage(i).ToString("F0"));
             Assert.Contains($"Equilibrium {i + 1}: {data.GetAverage(i):F0} %", output);
             Assert.Contains($"Mean velocity {i + 1}: {data.GetConditionVelocity(i):F1} °/s", output);
         }

@@ -80,8 +80,6 @@ namespace LorreNix.MathFunctions
             Texture2D texture = new Texture2D(size.x, size.y, TextureFormat.RGB24, false);
             texture.SetPixels(pixels);
             texture.Apply();
-
-            progress(1f);
             done(texture);
         }
 
