@@ -35,7 +35,7 @@ public class ResultSwayCurves : MonoBehaviour
                 curve.positionCount = positions.Count;
                 for (int k = 0; k < positions.Count; k++) {
                     float swayAngle = DataOutputManager.instance.SwayAngleFromDistance(DataOutputManager.instance.ValueToPosition(positions[k].Value).y);
-                    curve.SetPosition(k, new Vector2(positions[k].Time / Variables.Instance.ConditionDuration, swayAngle / maxSwayAngle));
+                    curve.SetPosition(k, new Vector2(positions[k].Time / Variables.Instance.ConditionDuration, (swayAngle / maxSwayAngle + 1f) / 2f));
                 }
             }
         }

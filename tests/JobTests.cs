@@ -138,6 +138,8 @@ public class JobTests : HostTest
             Assert.Same(data.GetStatokinesigram(i, 0), ResultsStatokinesigram.instance.Statokinesigrams[i * 3].texture);
             Assert.False(ResultsStatokinesigram.instance.Statokinesigrams[i * 3 + 1].transform.parent.gameObject.activeSelf);
             Assert.Equal(data.GetPositions(i, 0).Count, ResultSwayCurves.instance.Curves[i * 3].positionCount);
+            LineRenderer curve = ResultSwayCurves.instance.Curves[i * 3];
+            Assert.All(Enumerable.Range(0, curve.positionCount), k => Assert.InRange(curve.GetPosition(k).y, 0f, 1f));
             Assert.False(ResultSwayCurves.instance.Curves[i * 3 + 2].gameObject.activeSelf);
             Assert.Same(data.GetWaveletAP(i, 0), ResultsWavelets.instance.WaveletsAP[i * 3].texture);
             Assert.Same(data.GetWaveletML(i, 0), ResultsWavelets.instance.WaveletsML[i * 3].texture);
