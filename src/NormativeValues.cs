@@ -8,11 +8,11 @@ public class NormativeValues : MonoBehaviour
 
 	private float[] ConditionScores;
 
-	public NormativeValues(int minAge, int maxAge, float[] Condition)
+	public NormativeValues(int minAge, int maxAge, float[] conditionScores)
 	{
 		ageMin = minAge;
 		ageMax = maxAge;
-		ConditionScores = Condition;
+		ConditionScores = conditionScores;
 	}
 
 	public float GetConditionScore(int condition)
@@ -22,12 +22,12 @@ public class NormativeValues : MonoBehaviour
 
 	public float GetAverage()
 	{
-		float num = 0f;
+		float sum = 0f;
 		for (int i = 0; i < ConditionScores.Length; i++)
 		{
-			num += ConditionScores[i];
+			sum += ConditionScores[i];
 		}
-		return num / (float)ConditionScores.Length;
+		return sum / ConditionScores.Length;
 	}
 
 	public float GetSomatosensory()
