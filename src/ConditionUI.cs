@@ -30,8 +30,7 @@ public class ConditionUI : MonoBehaviour
     }
 
     public void HighlightPanel() {
-        Color color = CustomColor.instance.BlueHighlightedUI;
-        BackgroundImage.color = color;
+        BackgroundImage.color = CustomColor.instance.BlueHighlightedUI;
     }
 
     public void LowLightPanel() {

@@ -255,11 +255,11 @@ public class DataOutputManager : MonoBehaviour
 
         foreach (var position in conditionOutput[condition].TrialsOutput[trial - 1].Positions)
         {
-            float temp = Vector2.Distance(Vector2.zero, position.Value);
-            if (temp > currentDistance)
+            float distance = Vector2.Distance(Vector2.zero, position.Value);
+            if (distance > currentDistance)
             {
                 currentMax = position.Value;
-                currentDistance = temp;
+                currentDistance = distance;
             }
         }
         return currentMax;
@@ -267,19 +267,19 @@ public class DataOutputManager : MonoBehaviour
 
     public Vector2 GetClosestValues(int condition, int trial)
     {
-        Vector2 currentMax = Vector2.one * Mathf.Infinity;
+        Vector2 currentMin = Vector2.one * Mathf.Infinity;
         float currentDistance = Mathf.Infinity;
 
         foreach (var position in conditionOutput[condition].TrialsOutput[trial - 1].Positions)
         {
-            float temp = Vector2.Distance(Vector2.zero, position.Value);
-            if (temp < currentDistance)
+            float distance = Vector2.Distance(Vector2.zero, position.Value);
+            if (distance < currentDistance)
             {
-                currentMax = position.Value;
-                currentDistance = temp;
+                currentMin = position.Value;
+                currentDistance = distance;
             }
         }
-        return currentMax;
+        return currentMin;
     }
 
     public Vector2 GetMaxValues(int condition, int trial)
@@ -287,11 +287,10 @@ public class DataOutputManager : MonoBehaviour
         Vector2 maxOutput = Vector2.one * Mathf.NegativeInfinity;
         foreach (var position in conditionOutput[condition].TrialsOutput[trial - 1].Positions)
         {
-            Position p = position; // Use local not heiarchy instance.
-            if (p.Value.x > maxOutput.x)
-                maxOutput.x = p.Value.x;
-            if (p.Value.y > maxOutput.y)
-                maxOutput.y = p.Value.y;
+            if (position.Value.x > maxOutput.x)
+                maxOutput.x = position.Value.x;
+            if (position.Value.y > maxOutput.y)
+                maxOutput.y = position.Value.y;
         }
 
         return maxOutput;
@@ -302,12 +301,10 @@ public class DataOutputManager : MonoBehaviour
         Vector2 minOutput = Vector2.one * Mathf.Infinity;
         foreach (var position in conditionOutput[condition].TrialsOutput[trial - 1].Positions)
         {
-            Position p = position;
-            
-            if (p.Value.x < minOutput.x)
-                minOutput.x = p.Value.x;
-            if (p.Value.y < minOutput.y)
-                minOutput.y = p.Value.y;
+            if (position.Value.x < minOutput.x)
+                minOutput.x = position.Value.x;
+            if (position.Value.y < minOutput.y)
+                minOutput.y = position.Value.y;
         }
 
         return minOutput;
