@@ -8,7 +8,7 @@ using LorreNix.MathFunctions.MathUtilities;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on.
+/// The rules that the assessment rests on.
 /// </summary>
 public class RuleTests : HostTest
 {

@@ -6,9 +6,9 @@ using LorreNix.PlatformPackage.MotionVR;
 using Xunit;
 
 /// <summary>
-/// One test a job of the program, driven through its commands.
+/// One test for each task of the program, driven through its commands.
 /// </summary>
-public class JobTests : HostTest
+public class AssessmentTests : HostTest
 {
     static Transform Trial(int condition, int trial) => LeftPanelUIManager.instance.ConditionPanels[condition].TrialFeedbacks[trial].transform;
     static Slider Chart(int condition, int trial) => Trial(condition, trial).GetChild(1).GetComponent<Slider>();
