@@ -96,7 +96,7 @@ public class SequenceManager : MonoBehaviour
             return GetCurrentCondition();
         }
 
-        return Mathf.Min(Mathf.Min(GetCurrentCondition() + 1, SequenceManager.conditionNumber - 1), conditionNumber);
+        return Mathf.Min(Mathf.Min(GetCurrentCondition() + 1, SequenceManager.conditionNumber - 1), SequenceManager.conditionNumber);
     }
 
     /// <summary>
